@@ -272,6 +272,48 @@ namespace FahrwerksControllerSetup
         }
 
         /// <summary>
+        /// Second probe command. It sends the single byte 1, and the device is expected to answer
+        /// 129. Returns the byte read, or 0xFF on a timeout or I/O error.
+        /// </summary>
+        public int Send_Command_0x01()
+        {
+            int result = -1;
+            byte[] buf = null;
+            IOException ioe = null;
+            TimeoutException toe = null;
+
+            buf = new byte[2];
+
+            bool old_timer1_state = timer1.Enabled;
+            timer1.Enabled = false;
+
+            result = 0xFF;
+
+            serialPort1.DiscardInBuffer();
+            try
+            {
+                buf.SetValue((byte)1, 0);
+                serialPort1.Write(buf, 0, 1);
+                result = serialPort1.ReadByte();
+            }
+            catch (TimeoutException exc)
+            {
+                toe = exc;
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 4)";
+                result = 0xFF;
+            }
+            catch (IOException exc)
+            {
+                ioe = exc;
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 5)";
+                result = 0xFF;
+            }
+
+            timer1.Enabled = old_timer1_state;
+            return (result);
+        }
+
+        /// <summary>
         /// Reads the firmware version. The reply is 0x82 followed by V1, V2 and V3. Returns 0xFE
         /// for an unsupported version, 0xFD for a wrong reply code and 0xFF on a timeout or I/O
         /// error.
