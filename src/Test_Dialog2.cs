@@ -249,6 +249,9 @@ namespace FahrwerksControllerSetup
 
         private void Send_Ctrl_Data()
         {
+            // The progress dialog reads the stream through the same links.
+            Test_run_dlg1.Controller_Com = Controller_Com;
+            Test_run_dlg1.Data_Ctrl = Data_Ctrl;
             // Sends the whole setting set before each test so the device runs with what the tool
             // currently shows. Each reply is expected to equal the command code plus 0x80 plus the
             // index. For example, Send_Command_0x18 for i = 2 must return 0x18 + 0x80 + 2 = 154. A

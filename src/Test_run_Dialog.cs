@@ -265,8 +265,8 @@ namespace FahrwerksControllerSetup
 				}
 				break;
 			}
-			case 3:
-			case 4:
+			case 5:
+			case 6:
 			{
 				int data_len=Controller_Com.Command_Raw_Data2((int)Controller_Com_Command.Fw_sk_cmd,data);
 
@@ -310,8 +310,8 @@ namespace FahrwerksControllerSetup
 				}
 				break;
 			}
-			case 5:
-			case 6:
+			case 7:
+			case 8:
 			{
 				int data_len=Controller_Com.Command_Raw_Data2((int)Controller_Com_Command.Fw_Seq_cmd,data);
 

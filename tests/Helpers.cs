@@ -77,6 +77,8 @@ namespace FahrwerksControllerSetup.Tests
         {
             Boxes.Clear();
             if (closer != null) return;
+            // an exception in an event handler is kept as a box too, instead of Mono's modal exception dialog
+            Application.ThreadException += (s, e) => Boxes.Add(new string[] { e.Exception.ToString(), "Exception" });
             closer = new System.Windows.Forms.Timer();
             closer.Interval = 50;
             closer.Tick += delegate
@@ -102,7 +104,8 @@ namespace FahrwerksControllerSetup.Tests
         {
             FCS_Main main = new FCS_Main();
             main.Show();
-            Assert.IsTrue(Pump(() => main.Controller_Com.Controller_Status == 1, 10000), "controller not bound");
+            // the buttons follow the status line's timer
+            Assert.IsTrue(Pump(() => main.button_Test.Enabled, 10000), "controller not bound");
             Assert.AreEqual(dev.Port, main.Controller_Com.selected_Port);
             return main;
         }

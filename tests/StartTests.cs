@@ -13,9 +13,9 @@ namespace FahrwerksControllerSetup.Tests
             using (StandIn dev = new StandIn("/dev/ttyUSB0"))
             using (FCS_Main main = Ui.Main(dev))
             {
+                Assert.AreEqual(1, main.Controller_Com.Controller_Status);
                 Assert.AreEqual(1, main.Controller_Com.V1);
                 Assert.AreEqual(1, main.Controller_Com.V2);
-                Assert.IsTrue(Ui.Pump(() => main.button_Test.Enabled, 2000));
                 StringAssert.Contains("/dev/ttyUSB0", main.label_Status.Text);
                 StringAssert.Contains("1.1.0", main.label_Status.Text);
                 Assert.IsTrue(main.button_Kalibrierung.Enabled);
