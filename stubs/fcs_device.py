@@ -244,16 +244,15 @@ def handle(cmd):
         if raw is not None and write_command(cmd, raw):
             seq[k] = lists
             keep(EE_SEQ + k * 52, raw[:-1], raw[-1] == 1)
-    elif 0x30 <= cmd <= 0x4F and cmd != 0x49:
+    elif 0x30 <= cmd <= 0x48:
         d = read_byte()
         if d is not None and write_command(cmd, bytes([d])):
             if cmd < 0x38:
                 start_stream(channel_stream(cmd - 0x30, d == 1))
             elif cmd < 0x40:
                 start_stream(sequence_stream(cmd - 0x38, d == 1))
-            elif cmd < 0x48:
-                if cmd - 0x40 < 4:
-                    sk[cmd - 0x40]["on"] = (d == 0)
+            elif cmd < 0x44:
+                sk[cmd - 0x40]["on"] = (d == 0)
             elif cmd == 0x48:
                 start_stream(all_sequences_stream(d == 1))
     elif cmd == 0x49:

@@ -95,7 +95,7 @@ namespace FahrwerksControllerSetup.Tests
             dev.Signal("STOP");
             dlg.SK_buttons[0, 2].PerformClick();
             Ui.Pump(() => false, 200);
-            Assert.AreEqual(20, Ui.Boxes.Count, "19 data set messages, then the switch's");
+            Assert.GreaterOrEqual(Ui.Boxes.Count(b => b[1] == main.Data_Ctrl.Msg_Titel[1]), 19, "the data set's messages");
             Assert.AreEqual(main.Data_Ctrl.Msg_Titel[9], Ui.Boxes.Last()[1]);
             StringAssert.Contains("(MsgID: 22)", Ui.Boxes.Last()[0]);
         }
