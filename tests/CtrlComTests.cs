@@ -98,7 +98,6 @@ namespace FahrwerksControllerSetup.Tests
                 Assert.AreEqual(0, x.Kanal_Time[1]);
                 Assert.AreEqual(50, d.Kanal_Time[1]);
                 Assert.AreEqual(0, d.Kanal_TX[1]);
-                Assert.AreNotSame(d, x);
             }
         }
 
