@@ -55,11 +55,9 @@ namespace FahrwerksControllerSetup
         private bool timer2_mode;
         private uint timer2_ticks;
 
-        public Ctrl_Com(IContainer container)
+        public Ctrl_Com(IContainer container) : this()
         {
             container.Add(this);
-
-            InitializeComponent();
         }
 
         public Ctrl_Com()
@@ -136,6 +134,7 @@ namespace FahrwerksControllerSetup
                     // The bound device must still answer the ping with 128, which is command 0x00
                     // with the top bit set. Any other value, including the 0xFF used for timeouts,
                     // unbinds it.
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n(MsgID: 1)";
                     if (Send_Command_0x00() != 128)
                     {
                         selected_Port = "";
@@ -145,7 +144,8 @@ namespace FahrwerksControllerSetup
                         }
                         catch { }
                         Controller_Status = 0;
-                        // Meldung_serial was filled by Send_Command_0x00 on the failing exchange.
+                        // A timeout or I/O error in Send_Command_0x00 replaced the text set above
+                        // with its own; a wrong answer leaves that text.
                         MessageBox.Show(Meldung_serial, Data_Ctrl.Msg_Titel[1]);
                     }
                 }

@@ -102,6 +102,21 @@ namespace FahrwerksControllerSetup.Tests
         }
 
         [Test]
+        public void LinkBuiltThroughAContainerBindsAndReadsChannels()
+        {
+            // as a designer-hosted form builds it
+            using (StandIn dev = new StandIn("/dev/ttyUSB14"))
+            using (System.ComponentModel.Container parts = new System.ComponentModel.Container())
+            {
+                Ctrl_Com com = new Ctrl_Com(parts);
+                com.Data_Ctrl = new FCS_Daten();
+                Assert.IsTrue(Ui.Pump(() => com.selected_Port == dev.Port, 5000));
+                Assert.AreEqual(0x86, com.Send_Command_0x06());
+                Assert.IsEmpty(Ui.Boxes);
+            }
+        }
+
+        [Test]
         public void WritesWithWriteEeAreAcceptedAndKeptInEeprom()
         {
             using (StandIn dev = new StandIn("/dev/ttyUSB6"))
