@@ -1037,8 +1037,9 @@ namespace FahrwerksControllerSetup
                     	s_err = s_err + "\n\n(MsgID: 26)";
                         MessageBox.Show (s_err, this.Data_Ctrl.Msg_Titel[5], System.Windows.Forms.MessageBoxButtons.OK, System.Windows.Forms.MessageBoxIcon.Exclamation);
                     }
-                    // The form closes without saving. Data_Ctrl keeps whatever was edited in this
-                    // session.
+                    // The form closes without saving, and, as on Abbruch, Data_Ctrl is reloaded
+                    // from the registry so it drops this session's edits.
+                    this.Load_FCS_Regs ();
                     this.Close ();
                 } 
            }
