@@ -111,9 +111,7 @@ namespace FahrwerksControllerSetup
         /// </summary>
         private void Check_Ports()
         {
-            string pname = null;
             bool port_ok = false;
-            string str = null;
 
             // timer1 is stopped while probing so that a slow scan, bounded by ReadTimeout on each
             // port, cannot start a second overlapping scan. It is started again at the end.
@@ -124,9 +122,8 @@ namespace FahrwerksControllerSetup
             serialPorts = SerialPort.GetPortNames();
             if (selected_Port != "")
             {
-                foreach (String str_compare in serialPorts)
+                foreach (String str in serialPorts)
                 {
-                    str = str_compare;
                     if (str == selected_Port) port_ok = true;
                 }
                 if (port_ok == true)
@@ -159,9 +156,8 @@ namespace FahrwerksControllerSetup
             }
             else
             {
-                foreach (String pname_check in serialPorts)
+                foreach (String pname in serialPorts)
                 {
-                    pname = pname_check;
                     // Once a port matches, selected_Port is no longer empty, so the remaining
                     // ports are skipped without being opened.
                     if ((pname != "") && (selected_Port == ""))
@@ -233,8 +229,6 @@ namespace FahrwerksControllerSetup
         {
             int result = -1;
             byte[] buf = null;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             buf = new byte[2];
 
@@ -256,14 +250,12 @@ namespace FahrwerksControllerSetup
             }
             catch (TimeoutException exc)
             {
-                toe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 2)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 2)";
                 result = 0xFF;
             }
             catch (IOException exc)
             {
-                ioe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 3)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 3)";
                 result = 0xFF;
             }
 
@@ -279,8 +271,6 @@ namespace FahrwerksControllerSetup
         {
             int result = -1;
             byte[] buf = null;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             buf = new byte[2];
 
@@ -298,14 +288,12 @@ namespace FahrwerksControllerSetup
             }
             catch (TimeoutException exc)
             {
-                toe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 4)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 4)";
                 result = 0xFF;
             }
             catch (IOException exc)
             {
-                ioe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 5)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 5)";
                 result = 0xFF;
             }
 
@@ -322,8 +310,6 @@ namespace FahrwerksControllerSetup
         {
             int result = -1;
             byte[] buf = null;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             buf = new byte[2];
 
@@ -356,14 +342,12 @@ namespace FahrwerksControllerSetup
             }
             catch (TimeoutException exc)
             {
-                toe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 6)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 6)";
                 result = 0xFF;
             }
             catch (IOException exc)
             {
-                ioe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 7)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 7)";
                 result = 0xFF;
             }
 
@@ -382,8 +366,6 @@ namespace FahrwerksControllerSetup
             byte high, low, i;
             int c;
             byte[] buf = null;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             buf = new byte[3];
 
@@ -451,14 +433,12 @@ namespace FahrwerksControllerSetup
             }
             catch (TimeoutException exc)
             {
-                toe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 6c)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 6c)";
                 res = 0xFF;
             }
             catch (IOException exc)
             {
-                ioe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 7c)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 7c)";
                 res = 0xFF;
             }
 
@@ -474,8 +454,6 @@ namespace FahrwerksControllerSetup
         public int Send_Command_0x07(byte[] puf)
         {
             int result = -1;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             bool old_timer1_state = timer1.Enabled;
             timer1.Enabled = false;
@@ -509,14 +487,12 @@ namespace FahrwerksControllerSetup
             }
             catch (TimeoutException exc)
             {
-                toe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 6b)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 6b)";
                 result = 0xFF;
             }
             catch (IOException exc)
             {
-                ioe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 7b)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 7b)";
                 result = 0xFF;
             }
 
@@ -533,8 +509,6 @@ namespace FahrwerksControllerSetup
             int result = -1;
             byte[] buf = null;
             int low;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             buf = new byte[2];
 
@@ -580,14 +554,12 @@ namespace FahrwerksControllerSetup
             }
             catch (TimeoutException exc)
             {
-                toe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 8)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 8)";
                 result = 0xFF;
             }
             catch (IOException exc)
             {
-                ioe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 9)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 9)";
                 result = 0xFF;
             }
 
@@ -603,8 +575,6 @@ namespace FahrwerksControllerSetup
         {
             byte[] buf = null;
             int i, res = -1, anz;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             buf = new byte[32];
 
@@ -679,14 +649,12 @@ namespace FahrwerksControllerSetup
             }
             catch (TimeoutException exc)
             {
-                toe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 10)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 10)";
                 res = 0xFF;
             }
             catch (IOException exc)
             {
-                ioe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 11)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 11)";
                 res = 0xFF;
             }
 
@@ -703,8 +671,6 @@ namespace FahrwerksControllerSetup
         {
             byte[] buf = null;
             int i, b, result = -1;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             buf = new byte[8];
 
@@ -775,14 +741,12 @@ namespace FahrwerksControllerSetup
                 }
                 catch (TimeoutException exc)
                 {
-                    toe = exc;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 12)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 12)";
                     result = 0xFF;
                 }
                 catch (IOException exc)
                 {
-                    ioe = exc;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 13)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 13)";
                     result = 0xFF;
                 }
             }
@@ -801,8 +765,6 @@ namespace FahrwerksControllerSetup
             byte[] buf = null;
             int i, result, c;
             uint min, mid, max;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             buf = new byte[17];
 
@@ -912,14 +874,12 @@ namespace FahrwerksControllerSetup
                 }
                 catch (TimeoutException exc)
                 {
-                    toe = exc;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 14)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 14)";
                     result = 0xFF;
                 }
                 catch (IOException exc)
                 {
-                    ioe = exc;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 15)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 15)";
                     result = 0xFF;
                 }
             }
@@ -937,8 +897,6 @@ namespace FahrwerksControllerSetup
         {
             int i, result = -1, j, cmdlen;
             byte[] buf = null;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             // The worst case is 2 lists of 12 commands, each with a data byte, plus 2 terminators,
             // the command byte and the flag, which makes 52 bytes. That fits in 80.
@@ -1013,14 +971,12 @@ namespace FahrwerksControllerSetup
                 }
                 catch (TimeoutException exc)
                 {
-                    toe = exc;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 16)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 16)";
                     result = 0xFF;
                 }
                 catch (IOException exc)
                 {
-                    ioe = exc;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 17)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 17)";
                     result = 0xFF;
                 }
             }
@@ -1040,8 +996,6 @@ namespace FahrwerksControllerSetup
         {
             byte[] buf = null;
             int result = -1;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             buf = new byte[8];
 
@@ -1088,14 +1042,12 @@ namespace FahrwerksControllerSetup
                 }
                 catch (TimeoutException exc)
                 {
-                    toe = exc;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 18)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 18)";
                     result = 0xFF;
                 }
                 catch (IOException exc)
                 {
-                    ioe = exc;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 19)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 19)";
                     result = 0xFF;
                 }
             }
@@ -1111,8 +1063,6 @@ namespace FahrwerksControllerSetup
         {
             byte[] buf = null;
             int result = -1;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             buf = new byte[8];
 
@@ -1160,14 +1110,12 @@ namespace FahrwerksControllerSetup
 
                 catch (TimeoutException exc)
                 {
-                    toe = exc;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 20)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 20)";
                     result = 0xFF;
                 }
                 catch (IOException exc)
                 {
-                    ioe = exc;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 21)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 21)";
                     result = 0xFF;
                 }
             }
@@ -1180,8 +1128,6 @@ namespace FahrwerksControllerSetup
         {
             byte[] buf = null;
             int result = -1;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             buf = new byte[8];
 
@@ -1236,14 +1182,12 @@ namespace FahrwerksControllerSetup
                 }
                 catch (TimeoutException exc)
                 {
-                    toe = exc;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 22)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 22)";
                     result = 0xFF;
                 }
                 catch (IOException exc)
                 {
-                    ioe = exc;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 23)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 23)";
                     result = 0xFF;
                 }
             }
@@ -1260,8 +1204,6 @@ namespace FahrwerksControllerSetup
         {
             byte[] buf = null;
             int result = -1;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             buf = new byte[8];
 
@@ -1306,14 +1248,12 @@ namespace FahrwerksControllerSetup
             }
             catch (TimeoutException exc)
             {
-                toe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 53)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 53)";
                 result = 0xFF;
             }
             catch (IOException exc)
             {
-                ioe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 54)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 54)";
                 result = 0xFF;
             }
 
@@ -1329,8 +1269,6 @@ namespace FahrwerksControllerSetup
         {
             byte[] buf = null;
             int i, result = -1;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             buf = new byte[8];
 
@@ -1383,14 +1321,12 @@ namespace FahrwerksControllerSetup
             }
             catch (TimeoutException exc)
             {
-                toe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 52)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 52)";
                 result = 0xFF;
             }
             catch (IOException exc)
             {
-                ioe = exc;
-                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 53)";
+                Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + exc.Message + "\n\n(MsgID: 53)";
                 result = 0xFF;
             }
 
@@ -1405,8 +1341,6 @@ namespace FahrwerksControllerSetup
         public int Command_Raw_Data()
         {
             int result = -1;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             if (serialPort1.BytesToRead >= 2)
             {
@@ -1417,14 +1351,12 @@ namespace FahrwerksControllerSetup
                 }
                 catch (TimeoutException e)
                 {
-                    toe = e;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 24)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + e.Message + "\n\n(MsgID: 24)";
                     result = -2;
                 }
                 catch (IOException e)
                 {
-                    ioe = e;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 25)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + e.Message + "\n\n(MsgID: 25)";
                     result = -3;
                 }
             }
@@ -1444,8 +1376,6 @@ namespace FahrwerksControllerSetup
         public int Command_Raw_Data2(int Anz, byte[] puf)
         {
             int result = -1, n;
-            IOException ioe = null;
-            TimeoutException toe = null;
 
             if (serialPort1.BytesToRead >= Anz)
             {
@@ -1460,14 +1390,12 @@ namespace FahrwerksControllerSetup
                 }
                 catch (TimeoutException e)
                 {
-                    toe = e;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + toe.Message + "\n\n(MsgID: 24)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + e.Message + "\n\n(MsgID: 24)";
                     result = -1;
                 }
                 catch (IOException e)
                 {
-                    ioe = e;
-                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + ioe.Message + "\n\n(MsgID: 25)";
+                    Meldung_serial = Data_Ctrl.Msg_Text[1] + "\n\n" + e.Message + "\n\n(MsgID: 25)";
                     result = -2;
                 }
             }
