@@ -244,7 +244,7 @@ namespace FahrwerksControllerSetup
             serialPort1.DiscardInBuffer();
             try
             {
-                buf.SetValue((byte)0, 0);
+                buf[0] = 0;
                 serialPort1.Write(buf, 0, 1);
                 result = serialPort1.ReadByte();
             }
@@ -282,7 +282,7 @@ namespace FahrwerksControllerSetup
             serialPort1.DiscardInBuffer();
             try
             {
-                buf.SetValue((byte)1, 0);
+                buf[0] = 1;
                 serialPort1.Write(buf, 0, 1);
                 result = serialPort1.ReadByte();
             }
@@ -321,7 +321,7 @@ namespace FahrwerksControllerSetup
             serialPort1.DiscardInBuffer();
             try
             {
-                buf.SetValue((byte)2, 0);
+                buf[0] = 2;
                 serialPort1.Write(buf, 0, 1);
                 result = serialPort1.ReadByte();
                 if (result == 0x82)
@@ -377,7 +377,7 @@ namespace FahrwerksControllerSetup
             serialPort1.DiscardInBuffer();
             try
             {
-                buf.SetValue((byte)6, 0);
+                buf[0] = 6;
                 serialPort1.Write(buf, 0, 1);
                 res = serialPort1.ReadByte();
                 if (res == 0x86)
@@ -464,7 +464,7 @@ namespace FahrwerksControllerSetup
             serialPort1.DiscardInBuffer();
             try
             {
-                puf.SetValue((byte)7, 0);
+                puf[0] = 7;
                 serialPort1.Write(puf, 0, 1);
                 result = serialPort1.ReadByte();
                 if (result == 0x87)
@@ -520,7 +520,7 @@ namespace FahrwerksControllerSetup
             serialPort1.DiscardInBuffer();
             try
             {
-                buf.SetValue((byte)8, 0);
+                buf[0] = 8;
                 serialPort1.Write(buf, 0, 1);
                 result = serialPort1.ReadByte();
                 if (result == 0x88)
@@ -782,13 +782,13 @@ namespace FahrwerksControllerSetup
                 // 100*10 + 3000 = 4000, which is sent as 0x0F then 0xA0. Negative UI values down
                 // to -300 still give a value of 0 or more.
                 min = (uint)(Data_Ctrl.Kanal_Min[k] * 10 + 3000);
-                buf[2] = (byte)((byte)(min >> 8) & 0xFF);
+                buf[2] = (byte)((min >> 8) & 0xFF);
                 buf[3] = (byte)(min & 0xFF);
                 max = (uint)(Data_Ctrl.Kanal_Max[k] * 10 + 3000);
-                buf[4] = (byte)((byte)(max >> 8) & 0xFF);
+                buf[4] = (byte)((max >> 8) & 0xFF);
                 buf[5] = (byte)(max & 0xFF);
                 mid = (uint)(Data_Ctrl.Kanal_Mid[k] * 10 + 3000);
-                buf[6] = (byte)((byte)(mid >> 8) & 0xFF);
+                buf[6] = (byte)((mid >> 8) & 0xFF);
                 buf[7] = (byte)(mid & 0xFF);
 
                 switch (Data_Ctrl.Kanal_Typ[k])
@@ -797,7 +797,7 @@ namespace FahrwerksControllerSetup
                         // The type 1 time is sent shifted left by 3. Send_Command_0x06 shifts it
                         // right again, so only values up to 65535 survive the round trip in a
                         // ushort.
-                        c = (int)Data_Ctrl.Kanal_Time[k] << 3;
+                        c = Data_Ctrl.Kanal_Time[k] << 3;
                         break;
                     case 2:                     /* Endschritt */
                         if (Data_Ctrl.Kanal_Time[k] == 0)
@@ -828,17 +828,17 @@ namespace FahrwerksControllerSetup
                         break;
                 }
 
-                buf[8] = (byte)((byte)(c >> 24) & 0xFF);
-                buf[9] = (byte)((byte)(c >> 16) & 0xFF);
-                buf[10] = (byte)((byte)(c >> 8) & 0xFF);
+                buf[8] = (byte)((c >> 24) & 0xFF);
+                buf[9] = (byte)((c >> 16) & 0xFF);
+                buf[10] = (byte)((c >> 8) & 0xFF);
                 buf[11] = (byte)(c & 0xFF);                          // LoByte
 
                 // Both end-switch numbers share one byte: the low nibble is min and the high
                 // nibble is max, so each is limited to 0..15.
-                buf[12] = (byte)((byte)((Data_Ctrl.Kanal_Esw_min[k]) & (0x0F)) | (byte)((Data_Ctrl.Kanal_Esw_max[k] << 4) & (0xF0)));
+                buf[12] = (byte)((Data_Ctrl.Kanal_Esw_min[k] & 0x0F) | ((Data_Ctrl.Kanal_Esw_max[k] << 4) & 0xF0));
 
-                if (write_ee) buf[13] = (byte)1;
-                else buf[13] = (byte)0;
+                if (write_ee) buf[13] = 1;
+                else buf[13] = 0;
 
                 try
                 {
@@ -930,7 +930,7 @@ namespace FahrwerksControllerSetup
                         }
                     }
 
-                    buf[cmdlen] = (byte)0;
+                    buf[cmdlen] = 0;
                     cmdlen++;
                 }
 
@@ -1214,7 +1214,7 @@ namespace FahrwerksControllerSetup
 
             serialPort1.DiscardInBuffer();
 
-            buf[0] = (byte)(0x48);
+            buf[0] = 0x48;
             buf[1] = dir;
 
             try
@@ -1279,7 +1279,7 @@ namespace FahrwerksControllerSetup
 
             serialPort1.DiscardInBuffer();
 
-            buf[0] = (byte)(0x49);
+            buf[0] = 0x49;
             buf[1] = Data_Ctrl.Fail_Save_Dir;
             buf[2] = Data_Ctrl.Fail_Save_Time;
             buf[3] = Data_Ctrl.ESC_Timeout;
@@ -1346,8 +1346,8 @@ namespace FahrwerksControllerSetup
             {
                 try
                 {
-                    result = (int)(serialPort1.ReadByte() << 8);
-                    result = result + (int)(serialPort1.ReadByte());
+                    result = serialPort1.ReadByte() << 8;
+                    result = result + serialPort1.ReadByte();
                 }
                 catch (TimeoutException e)
                 {
