@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.ComponentModel;
 using System.Data;
 using System.Drawing;
-using System.Runtime.InteropServices;
 using System.Windows.Forms;
 using Microsoft.Win32;
 
@@ -135,7 +134,7 @@ namespace FahrwerksControllerSetup
             this.button_OK.TabIndex = 0;
             this.button_OK.Text = "OK";
             this.button_OK.UseVisualStyleBackColor = true;
-            this.button_OK.Click += new System.EventHandler (this.button1_Click);
+            this.button_OK.Click += new System.EventHandler (this.button_OK_Click);
             // 
             // button_Abort
             // 
@@ -146,7 +145,7 @@ namespace FahrwerksControllerSetup
             this.button_Abort.TabIndex = 1;
             this.button_Abort.Text = "Abbruch";
             this.button_Abort.UseVisualStyleBackColor = true;
-            this.button_Abort.Click += new System.EventHandler (this.button2_Click);
+            this.button_Abort.Click += new System.EventHandler (this.button_Abort_Click);
             // 
             // label_signal
             // 
@@ -543,9 +542,9 @@ namespace FahrwerksControllerSetup
             	        this.ctrl_Sw [x].Visible = false;
                 break;
             case 1: case 2: case 3: case 4: case 5: case 6: case 7: 
-	            for (x = 0; x <= (int) this.Data_Ctrl.Anz_RC_Sw; x++)
+	            for (x = 0; x <= this.Data_Ctrl.Anz_RC_Sw; x++)
            	        this.ctrl_Sw [x].Visible = true;
-	            for (x = (int) this.Data_Ctrl.Anz_RC_Sw + 1; x < 9; x++)
+	            for (x = this.Data_Ctrl.Anz_RC_Sw + 1; x < 9; x++)
         	        this.ctrl_Sw [x].Visible = false;
                 break;
             case 8:
@@ -630,7 +629,6 @@ namespace FahrwerksControllerSetup
         /// Prüft, ob der aktuelle PWM-Wert bereits in einer
         /// Schalterstellung hinterlegt ist.
         /// </summary>
-        [return: MarshalAs (UnmanagedType.U1)]
         private bool PW_Pos_OK()
         {
             int count;
@@ -651,7 +649,6 @@ namespace FahrwerksControllerSetup
         /// <param name="x">    Auswahl der Toleranz                 </param>
         /// <returns>           true, wenn der aktuelle PWM-Wert 
         ///                     innerhalb der Toleranz liegt         </returns>
-        [return: MarshalAs (UnmanagedType.U1)]
         private bool PW_Match(uint PW_X, int x)
         {
       	    switch (x)
@@ -711,8 +708,6 @@ namespace FahrwerksControllerSetup
 	    // whatever the count. Writing Anz_RC_SW makes every later load take the current-format
 	    // branch.
 	    Microsoft.Win32.RegistryKey rk = null;
-
-            rk = null;
 	    rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey (this.rk_RC_Data, true);
 		
             if (rk == null)
@@ -738,8 +733,6 @@ namespace FahrwerksControllerSetup
 	    // as int before narrowing. A value stored with another registry type would throw
 	    // InvalidCastException.
 	    Microsoft.Win32.RegistryKey rk = null;
-
-            rk = null;
 	    rk = Microsoft.Win32.Registry.CurrentUser.OpenSubKey (this.rk_RC_Data, true);
 		
             if (rk != null)
@@ -874,9 +867,9 @@ namespace FahrwerksControllerSetup
 	    int index = -1;
 	    int len = Name.Length;
 
-	    if (len >= (int) 1)
+	    if (len >= 1)
 	    	index = System.Convert.ToInt32 (Name.Substring (len - 1, 1));
-	    if (index < (int) 0 || index > 8)
+	    if (index < 0 || index > 8)
 	    	index = -1;
 
 	    return index;
@@ -889,7 +882,7 @@ namespace FahrwerksControllerSetup
         /// Die Werte der Controller für die Sonderkanäle werden in der
         /// Registry gesichert.
         /// </summary>
-        private void button1_Click (object sender, System.EventArgs e)
+        private void button_OK_Click (object sender, System.EventArgs e)
         {
             if (this.Run_Mode)
             {
@@ -907,7 +900,7 @@ namespace FahrwerksControllerSetup
         /// Wird die Messung angehalten und danach wird die Konfigurationsseite
         /// verlassen ohne Übernahme.   
         /// </summary>
-        private void button2_Click (object sender, System.EventArgs e)
+        private void button_Abort_Click (object sender, System.EventArgs e)
         {
             // Reloading from the registry undoes the edits made to Data_Ctrl in this session, so
             // it matches the stored values again when the dialog closes.
@@ -1007,12 +1000,12 @@ namespace FahrwerksControllerSetup
                     // eingefahren" field turns green, and at or above 3200 (+20 %) the "Fw
                     // ausgefahren" field does. Between the two nothing changes, so the last state
                     // holds as a dead band. 0 means no signal and is ignored.
-                    if (this.Controller_Com.PWM_Wert1 <= (uint) 2800 && this.Controller_Com.PWM_Wert1 != 0)
+                    if (this.Controller_Com.PWM_Wert1 <= 2800 && this.Controller_Com.PWM_Wert1 != 0)
                     {
                         this.indicator_fw_ein.BackColor = this.Color_Green;
                         this.indicator_fw_aus.BackColor = this.Color_Blue;
                     }
-                    if (this.Controller_Com.PWM_Wert1 >= (uint) 3200 && this.Controller_Com.PWM_Wert1 != 0)
+                    if (this.Controller_Com.PWM_Wert1 >= 3200 && this.Controller_Com.PWM_Wert1 != 0)
                     {
                         this.indicator_fw_ein.BackColor = this.Color_Blue;
                         this.indicator_fw_aus.BackColor = this.Color_Green;
@@ -1024,7 +1017,7 @@ namespace FahrwerksControllerSetup
                 {
                     this.timer1.Enabled = false;
                     this.Run_Mode = false;
-                    this.button3.Text = "Messung starten";
+                    this.button3.Text = this.button3_start_text;
                     this.panel3.Enabled = true;
                     this.panel2.Enabled = false;
                     s_err =  this.Controller_Com.Meldung_serial + "\n\n" + this.Data_Ctrl.Msg_Text [2];
@@ -1054,7 +1047,7 @@ namespace FahrwerksControllerSetup
 	    {
             // Acts only on a real change. PWM_Kalibrierung_Load sets SelectedIndex to the loaded
             // count, which raises this event, and the comparison turns that call into a no-op.
-            if (this.comboBox_Anz.SelectedIndex != (int) this.Data_Ctrl.Anz_RC_Sw)
+            if (this.comboBox_Anz.SelectedIndex != this.Data_Ctrl.Anz_RC_Sw)
             {
 	    	    this.Data_Ctrl.Anz_RC_Sw = (byte) this.comboBox_Anz.SelectedIndex;
 		    // Slots from the new count upward are cleared and lower ones are kept. Example: going
@@ -1131,8 +1124,8 @@ namespace FahrwerksControllerSetup
             // SelectedIndex raises their change handlers. A stored count outside 0..8, or a type
             // outside 0..1, makes SelectedIndex throw ArgumentOutOfRangeException.
             this.Load_FCS_Regs ();
-            this.comboBox_Anz.SelectedIndex = (int) this.Data_Ctrl.Anz_RC_Sw;
-            this.comboBox_RCTyp.SelectedIndex = (int) this.Data_Ctrl.RC_Sw_Typ;
+            this.comboBox_Anz.SelectedIndex = this.Data_Ctrl.Anz_RC_Sw;
+            this.comboBox_RCTyp.SelectedIndex = this.Data_Ctrl.RC_Sw_Typ;
             this.Set_Controls ();
             this.Set_Indicators ();
             this.Set_Colors ();                            
