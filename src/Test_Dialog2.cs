@@ -362,7 +362,7 @@ namespace FahrwerksControllerSetup
             this.button_close.TabIndex = 1;
             this.button_close.Text = "Schließen";
             this.button_close.UseVisualStyleBackColor = true;
-            this.button_close.Click += new System.EventHandler(this.button2_Click);
+            this.button_close.Click += new System.EventHandler(this.button_close_Click);
             //
             // label_Test_Ch0
             //
@@ -732,7 +732,7 @@ namespace FahrwerksControllerSetup
 
         // Test-Dialog schließen
 
-        private void button2_Click(object sender, EventArgs e)
+        private void button_close_Click(object sender, EventArgs e)
         {
             // run_Test 0 means no test is running. The values 1/2 (channel), 5/6 (sequence) and
             // 7/8 (all sequences) mark a running retract or extend test.

@@ -6,7 +6,6 @@ using System.ComponentModel;
 using System.Windows.Forms;
 using System.Drawing;
 using System.Threading;
-using FahrwerksControllerSetup;
 #endregion
 
 
@@ -82,19 +81,13 @@ namespace FahrwerksControllerSetup
 		{
 			string s=null;
 			int kanalnr;
-			bool _else;
 
 			// The low nibble picks the channel. Values 8..15 are folded back to 0..7, and the
 			// channel is retracted for codes up to 0x17 or 0x27 and extended above.
 			kanalnr=cmd_nr & 0xf;
 			if(kanalnr>=8)
 			{
-				_else=true;
 				kanalnr-=8;
-			}
-			else
-			{
-				_else=false;
 			}
 			if(cmd_nr>=0x10 && cmd_nr<=0x1f)
 			{
@@ -115,7 +108,7 @@ namespace FahrwerksControllerSetup
 				switch(cmd_nr)
 				{
 				case 0x38:
-					s=String.Format(Info_Text[12],(float)((float)cmd_data/10.0));
+					s=String.Format(Info_Text[12],(float)(cmd_data/10.0));
 					break;
 				default:
 					s="unbekannt";
@@ -169,7 +162,7 @@ namespace FahrwerksControllerSetup
 			this.StartPosition = System.Windows.Forms.FormStartPosition.Manual;
 			this.Text = "Test_run_Dialog";
 			this.TopMost = true;
-			this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.Test_run_Dialog_KeyPress_1);
+			this.KeyPress += new System.Windows.Forms.KeyPressEventHandler(this.Test_run_Dialog_KeyPress);
 			this.ResumeLayout(false);
 
 		}
@@ -179,7 +172,7 @@ namespace FahrwerksControllerSetup
 		/// Any key closes the dialog with Abort, since KeyPreview routes every key press to the
 		/// form first. The timer is stopped before Close so no tick can run on a closing form.
 		/// </summary>
-		private void Test_run_Dialog_KeyPress_1(object sender, System.Windows.Forms.KeyPressEventArgs e)
+		private void Test_run_Dialog_KeyPress(object sender, System.Windows.Forms.KeyPressEventArgs e)
 		{
 			timer1.Enabled=false;
 			DialogResult=DialogResult.Abort;
